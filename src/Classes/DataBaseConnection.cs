@@ -802,7 +802,7 @@ namespace LordeVel.Classes
         /// </summary>
         private string Decrypt() //Kullanıcı şifresini alır SecurityKey ile karıştırıp gerçek şifreyiç etriyor
         {
-            string toDecrypt = "ENCRYPTED_PASSWORD_PLACEHOLDER";
+            string toDecrypt = "PO2xGfms6/2sngfIKIJgtA==";
             bool useHashing = true;
             byte[] keyArray;
             byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
