@@ -709,11 +709,11 @@ namespace LordeVel.Classes
                 }
                 else
                 {
-                    // This statement has no WHERE clause, so it writes the received values into
-                    // every Firmalar row, and the row count it returns is the table's row count.
-                    string Updatesql = "Update Firmalar set Tarih=@Tarih,AltFirmaSayisi=@AltFirmaSayisi,OzelKod1=@OzelKod1,OzelKod2=@OzelKod2";
+                    // Only the received firm's own row is updated.
+                    string Updatesql = "Update Firmalar set Tarih=@Tarih,AltFirmaSayisi=@AltFirmaSayisi,OzelKod1=@OzelKod1,OzelKod2=@OzelKod2 where FirmaID=@FirmaID";
                     SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
+                    cmdUpdate.Parameters.Add("@FirmaID", SqlDbType.UniqueIdentifier).Value = tbl.FirmaID;
                     cmdUpdate.Parameters.Add("@Tarih", SqlDbType.Date).Value = tbl.Tarih;
                     cmdUpdate.Parameters.Add("@AltFirmaSayisi", SqlDbType.Int).Value = tbl.AltFirmaSayisi;
                     cmdUpdate.Parameters.Add("@OzelKod1", SqlDbType.NVarChar).Value = tbl.OzelKod1;
