@@ -67,6 +67,7 @@ namespace LordeVel.Classes
                     try
                     {
                         internetOfflineCounter = 0;
+                        _5DakikadaGidenler();
                     }
                     catch (Exception ex)
                     {
