@@ -3,8 +3,9 @@
 // LOGIN7 with any login, SQL batches, RPC calls of sp_executesql and of stored procedures) on
 // 127.0.0.1, and hands the SQL to SQLite through Mono.Data.Sqlite (see TSql.cs).
 //
-// Usage: mono SqlServerStub.exe PORT DATABASE-FILE [SCHEMA-SCRIPT]
-// When the database file is new, the schema script is run first, batch by batch (split on GO lines).
+// Usage: mono SqlServerStub.exe PORT DATABASE-FILE [SCRIPT...]
+// When the database file is new, the scripts (the schema, then data) are run first, batch by batch
+// (split on GO lines).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,8 +31,8 @@ namespace SqlServerStub
             var db = new SqliteConnection("Data Source=" + args[1]);
             db.Open();
             _sql = new TSql(db);
-            if (isNew && args.Length > 2)
-                foreach (string batch in Regex.Split(File.ReadAllText(args[2]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+            for (int i = 2; isNew && i < args.Length; i++)
+                foreach (string batch in Regex.Split(File.ReadAllText(args[i]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                     if (batch.Trim().Length > 0) _sql.Execute(batch, Parameters(), new List<Result>());
             var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();
