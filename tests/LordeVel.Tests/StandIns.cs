@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
@@ -29,10 +30,14 @@ namespace LordeVel.Tests
         public StandIns()
         {
             Directory.CreateDirectory(_dir);
+            File.Delete(LogFile);
             StartSql();
             StartWeb();
             YerelSinif.list = new ArrayList(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Baglanti.txt")));
             YerelSinif.AutomationFirm = 1;
+            // Mono's settings provider reads the runner's config, not this domain's: copy in the program's own App.config.
+            var settings = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/LordeVel.Properties.Settings");
+            foreach (SettingElement e in settings.Settings) Properties.Settings.Default[e.Name] = e.Value.ValueXml.InnerText;
         }
 
         public string ServiceFile { get { return Path.Combine(_dir, "service.xml"); } }
@@ -68,6 +73,8 @@ namespace LordeVel.Tests
         {
             _sql = Start("stubs/SqlServer/bin/Debug/net48/SqlServerStub.exe", "11433 " +
                 string.Join(" ", new[] { Path.Combine(_dir, "station.db"), Path.Combine(Root, "src/Veritabani.sql"), Path.Combine(Root, "stubs/station.sql") }.Select(a => "\"" + a + "\"")), 11433);
+            // The pool keeps a failed open's error for a while; a new server starts clean.
+            SqlConnection.ClearAllPools();
         }
 
         public void StopSql()
@@ -130,10 +137,12 @@ namespace LordeVel.Tests
             return values.Select((v, i) => new SqlParameter("@p" + i, v ?? DBNull.Value)).ToArray();
         }
 
+        private static string LogFile { get { return Path.Combine(Application.StartupPath, "Logs", "ErrorLog.txt"); } }
+
+        /// <summary>What the program logged in this run.</summary>
         public static string Log()
         {
-            string file = Path.Combine(Application.StartupPath, "Logs", "ErrorLog.txt");
-            return File.Exists(file) ? File.ReadAllText(file) : "";
+            return File.Exists(LogFile) ? File.ReadAllText(LogFile) : "";
         }
 
         /// <summary>TabloKayitlari as the program creates it, with its upload thread stopped so that the test makes the calls.</summary>
