@@ -83,7 +83,10 @@ namespace WebServiceStub
                 }));
                 return;
             }
-            store.WriteXml(_file, XmlWriteMode.WriteSchema);
+            // Written aside and renamed, so that a reader never sees half a file.
+            store.WriteXml(_file + ".new", XmlWriteMode.WriteSchema);
+            if (File.Exists(_file)) File.Replace(_file + ".new", _file, null);
+            else File.Move(_file + ".new", _file);
             Reply(context.Response, 200, Envelope(w =>
             {
                 w.WriteStartElement(method + "Response", Tempuri);
