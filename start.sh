@@ -30,8 +30,6 @@ if [ -z "${DISPLAY:-}" ]; then
   fi
 fi
 trap '[ ${#started[@]} -eq 0 ] || kill "${started[@]}" 2>/dev/null || true' EXIT
-# Program.Main lets one copy run, counting processes named LordeVel: under Mono a program's
-# process is named after its runtime binary, so it runs under a copy of that binary of this name.
-runtime=$(readlink -f "$(command -v mono)")
-cmp -s "$runtime" "$out/LordeVel" || cp "$runtime" "$out/LordeVel"
+# Runs under the build's copy of the Mono runtime named LordeVel, which Program.Main's
+# single-instance guard counts.
 MONO_IOMAP=all "$out/LordeVel" "$out/LordeVel.exe"
