@@ -23,7 +23,7 @@ namespace LordeVel.Tests
     {
         public const string BayiId = "7c9e6679-7425-40de-944b-e07fc1f90ae7";
         public const string DagiticiId = "3f2504e0-4f89-41d3-9a0c-0305e82c3301";
-        private static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
+        public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "lordevel-tests-" + Guid.NewGuid().ToString("N"));
         private Process _sql, _web;
 
@@ -35,8 +35,9 @@ namespace LordeVel.Tests
             StartWeb();
             YerelSinif.list = new ArrayList(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Baglanti.txt")));
             YerelSinif.AutomationFirm = 1;
-            // Mono's settings provider reads the runner's config, not this domain's: copy in the program's own App.config.
-            var settings = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/LordeVel.Properties.Settings");
+            // The settings provider reads the runner's config: copy in the program's own.
+            var map = new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LordeVel.exe.config") };
+            var settings = (ClientSettingsSection)ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).GetSection("applicationSettings/LordeVel.Properties.Settings");
             foreach (SettingElement e in settings.Settings) Properties.Settings.Default[e.Name] = e.Value.ValueXml.InnerText;
         }
 
