@@ -26,11 +26,15 @@ namespace LordeVel.Tests
             return done();
         }
 
-        private static Process StartProgram()
+        private static readonly string Bin = Path.Combine(Root, "src/bin/Debug/net48");
+
+        /// <summary>As start.sh runs it: under the build's copy of the Mono runtime named LordeVel, at a clock time if one is given.</summary>
+        private static Process StartProgram(string clock = null)
         {
-            // As start.sh runs it: under the build's copy of the Mono runtime named LordeVel.
-            string bin = Path.Combine(Root, "src/bin/Debug/net48");
-            return Process.Start(new ProcessStartInfo(Path.Combine(bin, "LordeVel"), "\"" + Path.Combine(bin, "LordeVel.exe") + "\"") { UseShellExecute = false });
+            string exe = Path.Combine(Bin, "LordeVel"), args = "\"" + Path.Combine(Bin, "LordeVel.exe") + "\"";
+            var start = clock == null ? new ProcessStartInfo(exe, args) : new ProcessStartInfo("faketime", "\"" + clock + "\" \"" + exe + "\" " + args);
+            start.UseShellExecute = false;
+            return Process.Start(start);
         }
 
         [Fact]
@@ -55,6 +59,27 @@ namespace LordeVel.Tests
             {
                 if (!first.HasExited) first.Kill();
                 Exec("update Parametreler set Otomasyon = 1");
+            }
+        }
+
+        [Fact]
+        public void NightlyTrim_ReplacesLogsOver10MBWithADateLine()
+        {
+            string logs = Path.Combine(Bin, "Logs");
+            Directory.CreateDirectory(logs);
+            File.WriteAllBytes(Path.Combine(logs, "Update.txt"), new byte[10485761]);
+            File.WriteAllBytes(Path.Combine(logs, "SerialPortWriterLog.txt"), new byte[10485761]);
+            File.WriteAllBytes(Path.Combine(logs, "SerialPortErrorLog.txt"), new byte[10485760]);
+            Process program = StartProgram("2026-12-14 03:10:00");
+            try
+            {
+                Assert.True(Wait(() => new FileInfo(Path.Combine(logs, "SerialPortWriterLog.txt")).Length < 100));
+                Assert.StartsWith("Temizlenme Tarihi = 12/14/2026 03:", File.ReadAllText(Path.Combine(logs, "Update.txt")));
+                Assert.Equal(10485760, new FileInfo(Path.Combine(logs, "SerialPortErrorLog.txt")).Length);
+            }
+            finally
+            {
+                program.Kill();
             }
         }
 
