@@ -31,9 +31,13 @@ namespace LordeVel.Tests
         /// <summary>As start.sh runs it: under the build's copy of the Mono runtime named LordeVel, at a clock time if one is given.</summary>
         private static Process StartProgram(string clock = null)
         {
-            string exe = Path.Combine(Bin, "LordeVel"), args = "\"" + Path.Combine(Bin, "LordeVel.exe") + "\"";
-            var start = clock == null ? new ProcessStartInfo(exe, args) : new ProcessStartInfo("faketime", "\"" + clock + "\" \"" + exe + "\" " + args);
-            start.UseShellExecute = false;
+            var start = new ProcessStartInfo(Path.Combine(Bin, "LordeVel"), "\"" + Path.Combine(Bin, "LordeVel.exe") + "\"") { UseShellExecute = false };
+            if (clock != null)
+            {
+                // Debian's libfaketime, preloaded as its faketime command does, starts the clock at that time.
+                start.EnvironmentVariables["LD_PRELOAD"] = Directory.GetDirectories("/usr/lib", "*-linux-*").Select(d => Path.Combine(d, "faketime/libfaketime.so.1")).First(File.Exists);
+                start.EnvironmentVariables["FAKETIME"] = "@" + clock;
+            }
             return Process.Start(start);
         }
 
