@@ -74,25 +74,11 @@ namespace LordeVel.Classes
     }
 
     /// <summary>
-    /// One vehicle recognition record for a customer. Kept in TasitTanima and keyed by Plaka.
+    /// One vehicle recognition record: the customer's record with the vehicle's odometer and id.
+    /// Kept in TasitTanima and keyed by Plaka.
     /// </summary>
-    public class TTSClass {
+    public class TTSClass : MTSClass {
 
-    private Guid cariID;
-    public Guid CariID {
-        get { return cariID; }
-        set { cariID = value; }
-    }
-    private string cariAdi;
-    public string CariAdi {
-        get { return cariAdi; }
-        set { cariAdi = value; }
-    }
-    private string plaka;
-    public string Plaka {
-        get { return plaka; }
-        set { plaka = value; }
-    }
     private double kilometre;
     public double Kilometre {
         get { return kilometre; }
@@ -102,26 +88,6 @@ namespace LordeVel.Classes
     public string AracID {
         get { return aracID; }
         set { aracID = value; }
-    }
-    private int yakitKodu;
-    public int YakitKodu {
-        get { return yakitKodu; }
-        set { yakitKodu = value; }
-    }
-    private int yakitAlmaSekli;
-    public int YakitAlmaSekli {
-        get { return yakitAlmaSekli; }
-        set { yakitAlmaSekli = value; }
-    }
-    private decimal aracYakitLimiti;
-    public decimal AracYakitLimiti {
-        get { return aracYakitLimiti; }
-        set { aracYakitLimiti = value; }
-    }
-    private int aktif;
-    public int Aktif {
-        get { return aktif; }
-        set { aktif = value; }
     }
 
     }
