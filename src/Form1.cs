@@ -13,8 +13,6 @@ namespace LordeVel
     /// </summary>
     public class Form1 : Form
     {
-        internal TabloKayitlari TabloKayitlari { get; private set; }
-
         public Form1()
         {
             Text = "LordeVel";
@@ -26,7 +24,8 @@ namespace LordeVel
             // Baglanti.txt beside the exe holds one value a line: server, database, user id.
             YerelSinif.list = new ArrayList(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Baglanti.txt")));
             YerelSinif.AutomationFirm = new DataBaseConnection(YerelSinif.list).AutomationFirm();
-            TabloKayitlari = new TabloKayitlari();
+            // Reads the dealer's ids from BayiBilgisi and starts the upload thread.
+            new TabloKayitlari();
         }
 
         /// <summary>
