@@ -338,7 +338,6 @@ namespace SqlServerStub
                 else if (d.StartsWith("date")) c._kind = 'a';
                 else if (d.Contains("char") || d.Contains("text")) c._kind = 's';
                 else if (sample is long) c._kind = 'l';
-                else if (sample is int) c._kind = 'i';
                 else if (sample is double) c._kind = 'f';
                 return c;
             }
