@@ -89,7 +89,10 @@ namespace LordeVel.Classes
             SqlCommand cmd = new SqlCommand(text, conn);
             try
             {
-                cmd.Connection.Open();
+                if (cmd.Connection.State == ConnectionState.Closed)
+                {
+                    cmd.Connection.Open();
+                }
                 sonuc = cmd.ExecuteScalar();
             }
             catch (Exception ex)
@@ -206,8 +209,7 @@ namespace LordeVel.Classes
         }
 
         /// <summary>
-        /// The procedure runs twice: once by ExecuteNonQuery and again by Fill. Any side effects it
-        /// has therefore happen twice. On failure this returns null rather than an empty table.
+        /// The procedure runs once, by Fill. On failure this returns null rather than an empty table.
         /// </summary>
         private DataTable GetDataTable(string spAdi, SqlParameter[] paramaters)
         {
@@ -228,7 +230,6 @@ namespace LordeVel.Classes
                     if (parameter != null)
                         cmd.Parameters.Add(parameter);
                 }
-                cmd.ExecuteNonQuery();
                 da.SelectCommand = cmd;
                 da.Fill(dt);
                 ConnectionClose();
@@ -268,8 +269,8 @@ namespace LordeVel.Classes
             return list;
         }
         /// <summary>
-        /// Open is called without checking the state first. If an earlier save method left the
-        /// connection open, Open throws an InvalidOperationException here.
+        /// The connection is opened only when it is closed, so one that an earlier save method left
+        /// open is reused. It is closed afterwards.
         /// </summary>
         public int SqlCalistir(string sqlText, SqlParameter[] parameterList)
         {
@@ -277,20 +278,22 @@ namespace LordeVel.Classes
             cmd.CommandType = CommandType.Text;
             foreach (SqlParameter param in parameterList)
                 cmd.Parameters.Add(param);
-            conn.Open();
+            if (conn.State == ConnectionState.Closed)
+                conn.Open();
             int sonuc = cmd.ExecuteNonQuery();
             conn.Close();
             return sonuc;
         }
         /// <summary>
-        /// Same rule as above: the connection must be closed on entry.
+        /// Same rule as above: an open connection is reused, then closed.
         /// </summary>
         public int SqlCalistir(string sqlText)
         {
 
             SqlCommand cmd = new SqlCommand(sqlText, conn);
             cmd.CommandType = CommandType.Text;
-            conn.Open();
+            if (conn.State == ConnectionState.Closed)
+                conn.Open();
             int sonuc = cmd.ExecuteNonQuery();
             conn.Close();
             return sonuc;

@@ -136,6 +136,27 @@ namespace LordeVel.Tests
             Assert.Equal(1, db.ExecuteStoredPrecodure("PompaSil", new[] { db.CreateParameter("@PompaID", SqlDbType.UniqueIdentifier, ada), null }));
             Assert.Empty(db.GetDataTable("PompaSil", new[] { db.CreateParameter("@PompaID", SqlDbType.UniqueIdentifier, ada) }, false).Rows);
             Assert.Equal(0, db.MyReader("select * from PompaTanim where PompaKodu = 'Q-2'").Rows.Count);
+
+            // A procedure read through GetDataTableByStoredProcedure runs once.
+            string seri = "P-" + Guid.NewGuid().ToString("N");
+            Exec("insert into Kartlar (KartSeriNo, KartTurID) values (@p0, 0)", seri);
+            db.SqlCalistir("create procedure KartSay @KartSeriNo nvarchar(50) as update Kartlar set KartTurID = KartTurID + 1 where KartSeriNo = @KartSeriNo");
+            Assert.NotNull(db.GetDataTableByStoredProcedure("KartSay", new[] { db.CreateParameter("@KartSeriNo", SqlDbType.NVarChar, seri) }));
+            Assert.Equal(1, Query("select KartTurID from Kartlar where KartSeriNo = @p0", seri).Rows[0][0]);
+        }
+
+        [Fact]
+        public void QueryHelpers_RunAfterASaveMethodLeftTheConnectionOpen()
+        {
+            var db = Db();
+            Func<FirmaClass> firma = () => new FirmaClass { FirmaID = Guid.NewGuid(), FirmaAdi = "Açık", Tarih = DateTime.Today };
+            Assert.Equal(1, db.FirmaKaydet(firma()));
+            Assert.Equal(1, db.AutomationFirm());
+            FirmaClass son = firma();
+            Assert.Equal(1, db.FirmaKaydet(son));
+            Assert.Equal(1, db.SqlCalistir("update Firmalar set OzelKod1 = 'K1' where FirmaID = '" + son.FirmaID + "'"));
+            Assert.Equal(1, db.FirmaKaydet(firma()));
+            Assert.Equal(1, db.SqlCalistir("update Firmalar set OzelKod2 = 'K2' where FirmaID = @id", new[] { db.CreateParameter("@id", SqlDbType.UniqueIdentifier, son.FirmaID) }));
         }
 
         [Fact]
