@@ -302,9 +302,9 @@ namespace LordeVel.Classes
         }
 
         /// <summary>
-        /// Returns how many rows in the table have the column equal to the id. It returns -3 when
-        /// the check itself fails. Callers only test for 0, so any nonzero result, including -3,
-        /// sends them down the update (or skip) branch instead of the insert branch.
+        /// Returns how many rows in the table have the column equal to the id. When the check
+        /// itself fails, the error is logged and thrown on, so the caller saves nothing and
+        /// returns its failure value.
         /// </summary>
         private int KontrolId(string donecekKolonAdi, string tabloAdi, string id)
         {
@@ -324,7 +324,7 @@ namespace LordeVel.Classes
                 {
                     err.UpdateErrors(ex, "E00010", "Kontrol Id");
                 }
-                return -3; //Kontrol yapılamadı Hata.
+                throw; //Kontrol yapılamadı Hata.
 
             }
 
