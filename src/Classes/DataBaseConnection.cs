@@ -152,11 +152,11 @@ namespace LordeVel.Classes
         /// Null entries in the array are skipped. Parameters are cleared after the call so the same
         /// SqlParameter objects can be added to another command.
         /// </summary>
-        public int ExecuteStoredPrecodure(string spAdi, SqlParameter[] paramaters)
+        public int ExecuteStoredProcedure(string spAdi, SqlParameter[] parameters)
         {
-            return ExecuteSp(spAdi, paramaters);
+            return ExecuteSp(spAdi, parameters);
         }
-        public int ExecuteStoredPrecodure(string spAdi)
+        public int ExecuteStoredProcedure(string spAdi)
         {
             return ExecuteSp(spAdi, null);
         }
@@ -165,16 +165,16 @@ namespace LordeVel.Classes
         /// Returns the affected row count. It returns 0 on any failure after logging, so a caller
         /// cannot tell a failure from a call that changed no rows.
         /// </summary>
-        private int ExecuteSp(string spAdi, SqlParameter[] paramaters)
+        private int ExecuteSp(string spAdi, SqlParameter[] parameters)
         {
             try
             {
                 ConnectionOpen();
                 SqlCommand cmd = new SqlCommand(spAdi, conn);
                 cmd.CommandType = CommandType.StoredProcedure;
-                if (paramaters != null)
+                if (parameters != null)
                 {
-                    foreach (var parameter in paramaters)
+                    foreach (var parameter in parameters)
                     {
                         if (parameter != null)
                         {
@@ -203,15 +203,15 @@ namespace LordeVel.Classes
             // procedure is called with no parameters.
             return GetDataTable(spAdi, new SqlParameter[1]);
         }
-        public DataTable GetDataTableByStoredProcedure(string spAdi, SqlParameter[] paramaters)
+        public DataTable GetDataTableByStoredProcedure(string spAdi, SqlParameter[] parameters)
         {
-            return GetDataTable(spAdi, paramaters);
+            return GetDataTable(spAdi, parameters);
         }
 
         /// <summary>
         /// The procedure runs once, by Fill. On failure this returns null rather than an empty table.
         /// </summary>
-        private DataTable GetDataTable(string spAdi, SqlParameter[] paramaters)
+        private DataTable GetDataTable(string spAdi, SqlParameter[] parameters)
         {
             try
             {
@@ -225,7 +225,7 @@ namespace LordeVel.Classes
                 cmd.CommandType = CommandType.StoredProcedure;
                 // A null array throws here and is logged like any other failure. Null entries
                 // inside the array are ignored.
-                foreach (var parameter in paramaters)
+                foreach (var parameter in parameters)
                 {
                     if (parameter != null)
                         cmd.Parameters.Add(parameter);
@@ -252,7 +252,7 @@ namespace LordeVel.Classes
         /// </summary>
         public DataTable GetDataTable(string sqlTxt, SqlParameter[] parameterList, bool isCommandTypeText)
         {
-            DataTable list = new DataTable();
+            DataTable dt = new DataTable();
             SqlCommand cmd = new SqlCommand(sqlTxt, conn);
             if (isCommandTypeText)
                 cmd.CommandType = CommandType.Text;
@@ -263,10 +263,10 @@ namespace LordeVel.Classes
                 cmd.Parameters.Add(param);
             }
             SqlDataAdapter adapter = new SqlDataAdapter(cmd);
-            adapter.Fill(list);
+            adapter.Fill(dt);
             adapter.Dispose();
 
-            return list;
+            return dt;
         }
         /// <summary>
         /// The connection is opened only when it is closed, so one that an earlier save method left
@@ -340,9 +340,9 @@ namespace LordeVel.Classes
                 if (KontrolId("BelgeID", "IrsaliyeFatura", tbl.BelgeID.ToString()) == 0)
                 {
                     // Insert 
-                    string insertsQL = "Insert into IrsaliyeFatura (BelgeID,BelgeSeri,BelgeNo,BelgeTarihi,CariID,BelgeFiiliSevkTarihi,Faturali,KDVDurumu,BelgeToplami,KDVToplami,GenelToplam,IskontoToplami,KesafetToplami,Iptal,FaturaID,BelgeTipID,BelgeTurID,BelgeDurumu,Kontrol)Values"
+                    string insertSql = "Insert into IrsaliyeFatura (BelgeID,BelgeSeri,BelgeNo,BelgeTarihi,CariID,BelgeFiiliSevkTarihi,Faturali,KDVDurumu,BelgeToplami,KDVToplami,GenelToplam,IskontoToplami,KesafetToplami,Iptal,FaturaID,BelgeTipID,BelgeTurID,BelgeDurumu,Kontrol)Values"
                                         + "(@BelgeID,@BelgeSeri,@BelgeNo,@BelgeTarihi,@CariID,@BelgeFiiliSevkTarihi,@Faturali,@KDVDurumu,@BelgeToplami,@KDVToplami,@GenelToplam,@IskontoToplami,@KesafetToplami,@Iptal,@FaturaID,@BelgeTipID,@BelgeTurID,@BelgeDurumu,@Kontrol)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
                     cmdInsert.Parameters.Add("@BelgeID", SqlDbType.UniqueIdentifier).Value = tbl.BelgeID;
                     cmdInsert.Parameters.Add("@BelgeSeri", SqlDbType.NVarChar).Value = tbl.BelgeSeri;
@@ -373,9 +373,9 @@ namespace LordeVel.Classes
                 else
                 {
                     //Güncelleme 
-                    string Updatesql = "Update IrsaliyeFatura set BelgeSeri=@BelgeSeri,BelgeNo=@BelgeNo,BelgeTarihi=@BelgeTarihi,CariID=@CariID,BelgeFiiliSevkTarihi=@BelgeFiiliSevkTarihi,Faturali=@Faturali,KDVDurumu=@KDVDurumu," +
+                    string updateSql = "Update IrsaliyeFatura set BelgeSeri=@BelgeSeri,BelgeNo=@BelgeNo,BelgeTarihi=@BelgeTarihi,CariID=@CariID,BelgeFiiliSevkTarihi=@BelgeFiiliSevkTarihi,Faturali=@Faturali,KDVDurumu=@KDVDurumu," +
                                        "BelgeToplami=@BelgeToplami,KDVToplami=@KDVToplami,GenelToplam=@GenelToplam,IskontoToplami=@IskontoToplami,KesafetToplami=@KesafetToplami,Iptal=@Iptal,FaturaID=@FaturaID,BelgeTipID=@BelgeTipID,BelgeTurID=@BelgeTurID,BelgeDurumu=@BelgeDurumu,Kontrol=@Kontrol where BelgeID=@BelgeID ";
-                    SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
+                    SqlCommand cmdUpdate = new SqlCommand(updateSql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
                     cmdUpdate.Parameters.Add("@BelgeID", SqlDbType.UniqueIdentifier).Value = tbl.BelgeID;
                     cmdUpdate.Parameters.Add("@BelgeSeri", SqlDbType.NVarChar).Value = tbl.BelgeSeri;
@@ -423,10 +423,10 @@ namespace LordeVel.Classes
                 if (KontrolId("StokHareketID", "StokHareketleri", tbl.StokHareketID.ToString()) == 0)
                 {
                     // Insert 
-                    string insertsQL = "Insert into StokHareketleri (StokHareketID,BelgeID,IskontoOran,ToplamIskonto,Miktar,DepoID,Kesafet,"
+                    string insertSql = "Insert into StokHareketleri (StokHareketID,BelgeID,IskontoOran,ToplamIskonto,Miktar,DepoID,Kesafet,"
                                      + "KesafetTutar,Birim,Tutar,BirimFiyat,StokKartID,HareketTipID) Values(@StokHareketID,@BelgeID,@IskontoOran,@ToplamIskonto,"
                                      + "@Miktar,@DepoID,@Kesafet,@KesafetTutar,@Birim,@Tutar,@BirimFiyat,@StokKartID,@HareketTipID)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
 
                     cmdInsert.Parameters.Add("@StokHareketID", SqlDbType.UniqueIdentifier).Value = tbl.StokHareketID;
@@ -451,9 +451,9 @@ namespace LordeVel.Classes
                 }
                 else //Update
                 {
-                    string Updatesql = "Update StokHareketleri set IskontoOran=@IskontoOran,ToplamIskonto=@ToplamIskonto,Miktar=@Miktar,DepoID=@DepoID,Kesafet=@Kesafet,KesafetTutar=@KesafetTutar,Birim=@Birim,Tutar=@Tutar,BirimFiyat=@BirimFiyat,"
+                    string updateSql = "Update StokHareketleri set IskontoOran=@IskontoOran,ToplamIskonto=@ToplamIskonto,Miktar=@Miktar,DepoID=@DepoID,Kesafet=@Kesafet,KesafetTutar=@KesafetTutar,Birim=@Birim,Tutar=@Tutar,BirimFiyat=@BirimFiyat,"
                                      + "StokKartID=@StokKartID,HareketTipID=@HareketTipID where StokHareketID=@StokHareketID and BelgeID=@BelgeID ";
-                    SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
+                    SqlCommand cmdUpdate = new SqlCommand(updateSql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
 
                     cmdUpdate.Parameters.Add("@StokHareketID", SqlDbType.UniqueIdentifier).Value = tbl.StokHareketID;
@@ -494,8 +494,8 @@ namespace LordeVel.Classes
                 if (KontrolId("KartSeriNo", "Kartlar", tbl.KartSeri.ToString()) == 0)
                 {
                     //Insert      
-                    string insertsQL = "Insert into Kartlar (KartSeriNo,KartTurID,KartNo,Aktif) Values(@KartSeriNo,@KartTurID,@KartNo,@Aktif)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    string insertSql = "Insert into Kartlar (KartSeriNo,KartTurID,KartNo,Aktif) Values(@KartSeriNo,@KartTurID,@KartNo,@Aktif)";
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
                     cmdInsert.Parameters.Add("@KartSeriNo", SqlDbType.NVarChar).Value = tbl.KartSeri;
                     // New cards are always stored with KartTurID 0 and Aktif off, whatever the
@@ -532,9 +532,9 @@ namespace LordeVel.Classes
                 if (KontrolId("Plaka", "TasitTanima", tbl.Plaka) == 0)
                 {
                     //Insert       
-                    string insertsQL = "Insert into TasitTanima (CariID,CariAdi,Plaka,Kilometre,AracID,YakitKodu,YakitAlmaSekli,AracYakitLimiti,Aktif)Values"
+                    string insertSql = "Insert into TasitTanima (CariID,CariAdi,Plaka,Kilometre,AracID,YakitKodu,YakitAlmaSekli,AracYakitLimiti,Aktif)Values"
                                      + "(@CariID,@CariAdi,@Plaka,@Kilometre,@AracID,@YakitKodu,@YakitAlmaSekli,@AracYakitLimiti,@Aktif)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
 
                     cmdInsert.Parameters.Add("@CariID", SqlDbType.UniqueIdentifier).Value = tbl.CariID;
@@ -555,8 +555,8 @@ namespace LordeVel.Classes
                 else
                 {
                     //Update
-                    string Updatesql = "Update TasitTanima Set Kilometre=@Kilometre,AracID=@AracID,YakitKodu=@YakitKodu,YakitAlmaSekli=@YakitAlmaSekli,AracYakitLimiti=@AracYakitLimiti,Aktif=@Aktif where Plaka=@Plaka";
-                    SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
+                    string updateSql = "Update TasitTanima Set Kilometre=@Kilometre,AracID=@AracID,YakitKodu=@YakitKodu,YakitAlmaSekli=@YakitAlmaSekli,AracYakitLimiti=@AracYakitLimiti,Aktif=@Aktif where Plaka=@Plaka";
+                    SqlCommand cmdUpdate = new SqlCommand(updateSql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
 
                     cmdUpdate.Parameters.Add("@Plaka", SqlDbType.NVarChar).Value = tbl.Plaka;
@@ -594,8 +594,8 @@ namespace LordeVel.Classes
                 if (KontrolId("Plaka", "MusteriTanima", tbl.Plaka) == 0)
                 {
                     //Insert       
-                    string insertsQL = "Insert into MusteriTanima (CariID,CariAdi,Plaka,YakitKodu,YakitAlmaSekli,AracYakitLimiti,Aktif)Values(@CariID,@CariAdi,@Plaka,@YakitKodu,@YakitAlmaSekli,@AracYakitLimiti,@Aktif)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    string insertSql = "Insert into MusteriTanima (CariID,CariAdi,Plaka,YakitKodu,YakitAlmaSekli,AracYakitLimiti,Aktif)Values(@CariID,@CariAdi,@Plaka,@YakitKodu,@YakitAlmaSekli,@AracYakitLimiti,@Aktif)";
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
 
                     cmdInsert.Parameters.Add("@CariID", SqlDbType.UniqueIdentifier).Value = tbl.CariID;
@@ -614,8 +614,8 @@ namespace LordeVel.Classes
                 else
                 {
                     //Update
-                    string Updatesql = "Update MusteriTanima Set YakitKodu=@YakitKodu,YakitAlmaSekli=@YakitAlmaSekli,AracYakitLimiti=@AracYakitLimiti,Aktif=@Aktif where Plaka=@Plaka";
-                    SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
+                    string updateSql = "Update MusteriTanima Set YakitKodu=@YakitKodu,YakitAlmaSekli=@YakitAlmaSekli,AracYakitLimiti=@AracYakitLimiti,Aktif=@Aktif where Plaka=@Plaka";
+                    SqlCommand cmdUpdate = new SqlCommand(updateSql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
 
                     cmdUpdate.Parameters.Add("@Plaka", SqlDbType.NVarChar).Value = tbl.Plaka;
@@ -695,9 +695,9 @@ namespace LordeVel.Classes
                 if (KontrolId("FirmaID", "Firmalar", tbl.FirmaID.ToString()) == 0)
                 {
                     //Insert
-                    string insertsQL = "Insert into Firmalar (FirmaID,FirmaAdi,IDParent,Tarih,AltFirmaSayisi,PersonelID,OzelKod1,OzelKod2)Values" +
+                    string insertSql = "Insert into Firmalar (FirmaID,FirmaAdi,IDParent,Tarih,AltFirmaSayisi,PersonelID,OzelKod1,OzelKod2)Values" +
                                       "(@FirmaID,@FirmaAdi,NULL,@Tarih,@AltFirmaSayisi,NULL,@OzelKod1,@OzelKod2)";
-                    SqlCommand cmdInsert = new SqlCommand(insertsQL, conn);
+                    SqlCommand cmdInsert = new SqlCommand(insertSql, conn);
                     cmdInsert.CommandType = CommandType.Text;
                     cmdInsert.Parameters.Add("@FirmaID", SqlDbType.UniqueIdentifier).Value = tbl.FirmaID;
                     cmdInsert.Parameters.Add("@FirmaAdi", SqlDbType.NVarChar).Value = tbl.FirmaAdi;
@@ -713,8 +713,8 @@ namespace LordeVel.Classes
                 else
                 {
                     // Only the received firm's own row is updated.
-                    string Updatesql = "Update Firmalar set Tarih=@Tarih,AltFirmaSayisi=@AltFirmaSayisi,OzelKod1=@OzelKod1,OzelKod2=@OzelKod2 where FirmaID=@FirmaID";
-                    SqlCommand cmdUpdate = new SqlCommand(Updatesql, conn);
+                    string updateSql = "Update Firmalar set Tarih=@Tarih,AltFirmaSayisi=@AltFirmaSayisi,OzelKod1=@OzelKod1,OzelKod2=@OzelKod2 where FirmaID=@FirmaID";
+                    SqlCommand cmdUpdate = new SqlCommand(updateSql, conn);
                     cmdUpdate.CommandType = CommandType.Text;
                     cmdUpdate.Parameters.Add("@FirmaID", SqlDbType.UniqueIdentifier).Value = tbl.FirmaID;
                     cmdUpdate.Parameters.Add("@Tarih", SqlDbType.Date).Value = tbl.Tarih;

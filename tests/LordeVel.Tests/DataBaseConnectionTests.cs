@@ -133,7 +133,7 @@ namespace LordeVel.Tests
             db.SqlCalistir("create procedure PompaSil @PompaID uniqueidentifier as delete from PompaTanim where PompaID = @PompaID");
             db.SqlCalistir("create procedure AdalarListesi as select PompaKodu from PompaTanim");
             Assert.Contains(db.GetDataTableByStoredProcedure("AdalarListesi").Rows.Cast<DataRow>(), r => "Q-2".Equals(r[0]));
-            Assert.Equal(1, db.ExecuteStoredPrecodure("PompaSil", new[] { db.CreateParameter("@PompaID", SqlDbType.UniqueIdentifier, ada), null }));
+            Assert.Equal(1, db.ExecuteStoredProcedure("PompaSil", new[] { db.CreateParameter("@PompaID", SqlDbType.UniqueIdentifier, ada), null }));
             Assert.Empty(db.GetDataTable("PompaSil", new[] { db.CreateParameter("@PompaID", SqlDbType.UniqueIdentifier, ada) }, false).Rows);
             Assert.Equal(0, db.MyReader("select * from PompaTanim where PompaKodu = 'Q-2'").Rows.Count);
 
@@ -168,7 +168,7 @@ namespace LordeVel.Tests
             Assert.Contains("| E00022 | MyReader :select " + column, Log());
             Assert.Null(db.MyScalar("select " + column + " from Beyin"));
             Assert.Contains("| E00023 | MyScalar :select " + column + " from Beyin", Log());
-            Assert.Equal(0, db.ExecuteStoredPrecodure(column));
+            Assert.Equal(0, db.ExecuteStoredProcedure(column));
             Assert.Contains("| E00023 | ExecuteSp :" + column, Log());
             Assert.Null(db.GetDataTableByStoredProcedure(column));
             Assert.Contains("| E00024 | GetDataTable :" + column, Log());
