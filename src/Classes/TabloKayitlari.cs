@@ -395,7 +395,7 @@ namespace LordeVel.Classes
             }
         }
 
-        public void SendFuelTanks(string BayiID, string DagiticiID)
+        public void SendFuelTanks(string dealerId, string distributorId)
         {
             _dt = _dbLocal.SelectSqlCalistir("SELECT  * FROM Tank where Kontrol <> 1");
 
@@ -414,7 +414,7 @@ namespace LordeVel.Classes
                         Convert.ToDecimal(_dt.Rows[i]["Ofset"].ToString()),
                         _dt.Rows[i]["Adres"].ToString(),
                         _dt.Rows[i]["Protokol"].ToString(),
-                        BayiID, DagiticiID);
+                        dealerId, distributorId);
 
                     if (_affected > 0)
                     {
@@ -715,7 +715,6 @@ namespace LordeVel.Classes
                 DataSet ds = _bmvg.Firms(BayiId, DagiticiId);
                 if (ds != null)
                 {
-                    _dt = new DataTable();
                     _dt = ds.Tables[0];
 
                     for (int i = 0; i < _dt.Rows.Count; i++)
