@@ -403,9 +403,9 @@ namespace LordeVel.Classes
             {
                 try
                 {
-                    // An empty TankID is replaced by a fixed GUID for the call. The Update below
+                    // An empty TankID is replaced by Guid.Empty for the call. The Update below
                     // still uses the original empty value.
-                    _affected = _bmvg.SendFuelTanks(_dt.Rows[i]["TankID"].ToString() == "" ? "00000000-0000-0000-0000-000000000000" : _dt.Rows[i]["TankID"].ToString(),
+                    _affected = _bmvg.SendFuelTanks(_dt.Rows[i]["TankID"].ToString() == "" ? Guid.Empty.ToString() : _dt.Rows[i]["TankID"].ToString(),
                         _dt.Rows[i]["TankKodu"].ToString(),
                         _dt.Rows[i]["TankAdi"].ToString(),
                         Convert.ToDecimal(_dt.Rows[i]["TankKapasitesi"].ToString()),
